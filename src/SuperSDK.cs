@@ -325,7 +325,7 @@ namespace BrireVio
             }
             else
             {
-                Debug.Log("PrivacyPolicy", this);
+                Debug.Log("Invoke PrivacyPolicy", this);
             }
         }
     }
